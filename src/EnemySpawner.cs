@@ -166,9 +166,9 @@ public class EnemySpawner : MonoBehaviour
                         if(timeInBetweenWavesTimer <= 0f)
                         {
                             waveNumber++;
-                            // Wave size grows by three each wave, e.g. wave 4 spawns 10 + 4 * 3 =
-                            // 22.
-                            enemiesToSpawn = 10 + waveNumber * 3;
+                            // Wave size grows by three each wave from wave 1's ten, e.g. wave 4
+                            // spawns 10 + 3 * 3 = 19.
+                            enemiesToSpawn = 10 + (waveNumber - 1) * 3;
                             enemyCount = enemiesToSpawn;
 
                             // Every third wave adds one to the extra enemies per burst.
