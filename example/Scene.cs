@@ -16,6 +16,7 @@ public class Scene
     public const float FrameTime = 1.0f / 60.0f;
 
     public int Frame { get; private set; }
+    public Canvas JoinCanvas { get; private set; }
 
     /// <summary>
     /// Called after each frame, for the host to show what was drawn and played.
@@ -87,15 +88,16 @@ public class Scene
             lane.transform.Rotate(0, 180, 0);
         Add<BoxCollider>(Make("Present Zone", V(0, 0.5f, 2), null, "Untagged", "Present Zone"), "size", V(12, 1, 1));
         Add<BoxCollider>(Make("End Zone", V(0, 0.5f, 21), null, "Untagged", "End Zone"), "size", V(12, 1, 1));
+        Scene scene = new Scene { JoinCanvas = Make("Join Canvas", V(0, 0, 0)).AddComponent<Canvas>() };
         EnemySpawner enemySpawner = Add<EnemySpawner>(Make("Enemy Spawner", V(3, 0, -0.8f)), "lanes", lanes, "enemySpawnTime", 1f,
-            "timeInBetweenWaves", 5f, "canvas", Make("Join Canvas", V(0, 0, 0)).AddComponent<Canvas>());
+            "timeInBetweenWaves", 5f, "canvas", scene.JoinCanvas);
 
         Add<BackgroundMusicController>(Make("Background Music", V(0, 0, 0)), "enemySpawner", enemySpawner, "musicVolume", 0.5f);
         Make("Pause Menu", V(0, 0, 0)).AddComponent<PauseMenu>();
         Make("FPS Display", V(0, 0, 0)).AddComponent<FPSDisplay>();
         foreach (float x in new[] { -2f, -3.5f })
             Add<BoxCollider>(Make("Weapon", V(x, 0.15f, -0.8f), null, "Untagged", "Weapon"), "size", V(0.6f, 0.3f, 0.6f));
-        return new Scene();
+        return scene;
     }
 
     /// <summary>
@@ -145,7 +147,7 @@ public class Scene
     /// <summary>
     /// Adds a component with its serialized fields set by name, as a scene file sets them.
     /// </summary>
-    static T Add<T>(GameObject go, params object[] fields) where T : Component, new()
+    public static T Add<T>(GameObject go, params object[] fields) where T : Component, new()
     {
         T component = go.AddComponent<T>();
         for (int i = 0; i < fields.Length; i += 2)
