@@ -129,8 +129,9 @@ public class SceneTests
         Assert.False(Player0.weaponPickupController.HasWeapon);
         WalkTo(0);
         PlayUntil(() => MiddleLaneEnemy != null);
+        GameObject unhurt = MiddleLaneEnemy;
         Play("1 0:Shoot");
-        Assert.True(MiddleLaneEnemy.activeSelf);
+        Assert.True(unhurt.activeSelf);
 
         WalkTo(-1.2f);
         Play("1 0:Interact");
