@@ -7,16 +7,15 @@ using System.Linq;
 namespace UnityEngine
 {
     /// <summary>
-    /// An axis-aligned box of the given size around the object's position plus center.
+    /// An axis-aligned box of the given size around the object's position.
     /// </summary>
     public class Collider : Component
     {
         public bool enabled = true;
-        public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
 
-        internal Vector3 Min => transform.position + center - size / 2;
-        internal Vector3 Max => transform.position + center + size / 2;
+        internal Vector3 Min => transform.position - size / 2;
+        internal Vector3 Max => transform.position + size / 2;
     }
 
     public class BoxCollider : Collider
