@@ -113,12 +113,12 @@ public class Scene
         foreach (string word in words.Skip(1))
         {
             string[] parts = word.Split(':', '=');
+            int action = parts.Length < 2 ? -1 : Array.IndexOf(Player.ActionNames, parts[1]);
             float value = 1;
-            if (parts.Length < 2 || parts.Length > 3 || !int.TryParse(parts[0], out int id) || id < 0 || id >= ReInput.players.playerCount
-                || Array.IndexOf(Player.ActionNames, parts[1]) < 0
+            if (action < 0 || parts.Length > 3 || !int.TryParse(parts[0], out int id) || id < 0 || id >= ReInput.players.playerCount
                 || (parts.Length == 3 && !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value)))
                 return false;
-            held.Add((ReInput.players.GetPlayer(id), Array.IndexOf(Player.ActionNames, parts[1]), value));
+            held.Add((ReInput.players.GetPlayer(id), action, value));
         }
 
         for (int i = 0; i < ReInput.players.playerCount; i++)
