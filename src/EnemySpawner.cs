@@ -14,6 +14,7 @@ public class EnemySpawner : MonoBehaviour
 
     [SerializeField]
     private float enemySpawnTime;
+    private float startEnemySpawnTime;
 
     [SerializeField]
     private float enemyCount;
@@ -39,6 +40,7 @@ public class EnemySpawner : MonoBehaviour
     int enemiesToSpawn;
     [SerializeField]
     int enemiesToSpawnSimultaneously;
+    int startEnemiesToSpawnSimultaneously;
 
     [SerializeField]
     private bool startGame = false;
@@ -84,6 +86,8 @@ public class EnemySpawner : MonoBehaviour
         enemiesToSpawn = 0;
         enemyCount = 0;
         lives = maxLives;
+        startEnemySpawnTime = enemySpawnTime;
+        startEnemiesToSpawnSimultaneously = enemiesToSpawnSimultaneously;
         enemySpawnTimer = enemySpawnTime;
         timeInBetweenWavesTimer = timeInBetweenWaves;
     }
@@ -244,6 +248,7 @@ public class EnemySpawner : MonoBehaviour
     /// </summary>
     private void DetectPlayers()
     {
+        playerInfos.Clear();
         Collider[] detectedPlayerColliders = Physics.OverlapBox(transform.position + new Vector3(0, 0.25f, 0), new Vector3(1.2f, 0.5f, 1.2f) / 2, Quaternion.identity, LayerMask.GetMask("Player"));
 
         foreach (var item in detectedPlayerColliders)
@@ -268,6 +273,8 @@ public class EnemySpawner : MonoBehaviour
         waveNumber = 0;
         enemiesToSpawn = 0;
         enemyCount = 0;
+        enemySpawnTime = startEnemySpawnTime;
+        enemiesToSpawnSimultaneously = startEnemiesToSpawnSimultaneously;
         enemySpawnTimer = enemySpawnTime;
         timeInBetweenWavesTimer = timeInBetweenWaves;
         startGame = false;

@@ -50,9 +50,9 @@ public class MovementController : MonoBehaviour
     {
         Vector3 playerDirectionRaw = properties.inputController.AxisRaw;
         Vector3 playerDirection = properties.mainBody.transform.TransformDirection(playerDirectionRaw);
-        // jumpVelocity is folded into the direction before normalizing, so ground moves share one
-        // unit vector with the vertical term.
-        playerDirection = new Vector3(playerDirection.x, jumpVelocity, playerDirection.z).normalized;
+        // jumpVelocity is folded into the direction before it is clamped to unit length, so ground
+        // moves share one vector with the vertical term and partial tilt keeps its smaller speed.
+        playerDirection = Vector3.ClampMagnitude(new Vector3(playerDirection.x, jumpVelocity, playerDirection.z), 1);
 
         // Velocity is measured from actual displacement, not from input.
         movementVelocity = (transform.position - previousPosition) / Time.deltaTime;
@@ -74,6 +74,8 @@ public class MovementController : MonoBehaviour
                     sprintIdleDisableTimer = sprintIdleDisableTime;
                 }
             }
+            else
+                sprintIdleDisableTimer = sprintIdleDisableTime;
 
             sprintDisableTimer -= Time.deltaTime;
             if(sprintDisableTimer <= 0)
@@ -112,7 +114,11 @@ public class MovementController : MonoBehaviour
                 jumpVelocity = jumpPower;
             }
             else if (jumpVelocity < 0)
+            {
                 jumpVelocity = -0.01f;
+                // Walking keeps the momentum current, so a step off a ledge carries the walking motion.
+                jumpMomentum = movementVelocity;
+            }
         }
         else
         {

@@ -122,8 +122,8 @@ public class PlayerSpawner : MonoBehaviour
         averagedPosition /= playerCams.Count;
 
         Vector3 pos = averagedPosition;
-        // Uses the fixed timestep in Update, so the smoothing rate does not follow frame rate.
-        Vector3 smoothedPosition = Vector3.Lerp(audioListener.position, pos, smoothFactor * Time.fixedDeltaTime);
+        // Scales by the frame time, so the smoothing rate does not follow frame rate.
+        Vector3 smoothedPosition = Vector3.Lerp(audioListener.position, pos, smoothFactor * Time.deltaTime);
         audioListener.position = smoothedPosition;
     }
 }

@@ -32,6 +32,7 @@ namespace UnityEngine
 
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+        public static Vector3 ClampMagnitude(Vector3 v, float maxLength) => v.magnitude > maxLength ? v.normalized * maxLength : v;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
 
         public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
@@ -158,7 +159,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float unscaledDeltaTime;
         public static float timeScale = 1;
-        public static float fixedDeltaTime = 0.02f;
     }
 
     public static class Screen
