@@ -95,7 +95,7 @@ public class Scene
         Add<BackgroundMusicController>(Make("Background Music", V(0, 0, 0)), "enemySpawner", enemySpawner, "musicVolume", 0.5f);
         Make("Pause Menu", V(0, 0, 0)).AddComponent<PauseMenu>();
         Make("FPS Display", V(0, 0, 0)).AddComponent<FPSDisplay>();
-        foreach (float x in new[] { -2f, -3.5f })
+        foreach (float x in new[] { -2f, -3.5f, 5.5f })
             Add<BoxCollider>(Make("Weapon", V(x, 0.15f, -0.8f), null, "Untagged", "Weapon"), "size", V(0.6f, 0.3f, 0.6f));
         return scene;
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -88,6 +89,11 @@ public class SceneTests
         Assert.True(Players[0].transform.position.y > start.y + 0.5f);
         Play("120");
         Assert.Equal(start.y, Players[0].transform.position.y, 3);
+
+        // Partial tilt walks at a fifth of its own value: half tilt goes at a tenth of full speed.
+        Vector3 landed = Players[0].transform.position;
+        Play("20 0:Vertical=0.5");
+        Assert.Equal(landed.z + 0.1f, Players[0].transform.position.z, 3);
     }
 
     [Fact]
@@ -171,10 +177,18 @@ public class SceneTests
         Assert.Contains("Wave: 2  Enemies: 13  Enemies Count: 13", Screen);
     }
 
+    static int EnemiesToSpawn => int.Parse(Regex.Match(Screen, @"Enemies: (\d+)").Groups[1].Value);
+
     [Fact]
     public void LosingEveryLifeEndsTheGameAndInteractRestartsIt()
     {
-        StartWave();
+        // Three armed players, one a lane, hold off waves 1 and 2; from wave 3 up to two enemies
+        // spawn a tick. Then they stop shooting.
+        Play("1 0:Interact", "1 1:Interact", "1 2:Interact", "30", "72 1:Horizontal=-1", "1 1:Interact", "10 1:Horizontal=-1", "42 0:Horizontal=-1",
+            "1 0:Interact", "108 2:Horizontal=1", "1 2:Interact", "30 2:Horizontal=-1", "100 0:Horizontal=1", "1 0:Interact", "60 0:Horizontal=-1");
+        for (int i = 0; i < 10000 && !Screen.Contains("Wave: 3"); i++)
+            Play("1 0:Shoot 1:Shoot 2:Shoot");
+        Assert.Contains("Wave: 3  Enemies: 16  Enemies Count: 16  Wave Cooldown: 5.0  Lives: 10", Screen);
         PlayUntil(() => Screen.Contains("GAME OVER"));
         Assert.Equal(0.5f, Time.timeScale);
         Play("1 0:Menu");
@@ -185,6 +199,14 @@ public class SceneTests
         Assert.Empty(Enemies);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Present"));
         Assert.Contains("Wave: 0  Enemies: 0  Enemies Count: 0  Wave Cooldown: 5.0  Lives: 10", Screen);
+
+        // The new game spawns one enemy a tick again.
+        Play("60 0:Horizontal=1", "1 0:Interact");
+        for (int left = EnemiesToSpawn; left > 0; left = EnemiesToSpawn)
+        {
+            Play("1");
+            Assert.InRange(left - EnemiesToSpawn, 0, 1);
+        }
     }
 
     [Fact]
