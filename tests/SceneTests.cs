@@ -27,10 +27,10 @@ public class SceneTests
             Assert.True(scene.Play(line));
     }
 
-    void PlayUntil(Func<bool> done)
+    void PlayUntil(Func<bool> done, string line = "1")
     {
         for (int i = 0; i < 10000 && !done(); i++)
-            Play("1");
+            Play(line);
         Assert.True(done());
     }
 
@@ -186,8 +186,7 @@ public class SceneTests
         // spawn a tick. Then they stop shooting.
         Play("1 0:Interact", "1 1:Interact", "1 2:Interact", "30", "72 1:Horizontal=-1", "1 1:Interact", "10 1:Horizontal=-1", "42 0:Horizontal=-1",
             "1 0:Interact", "108 2:Horizontal=1", "1 2:Interact", "30 2:Horizontal=-1", "100 0:Horizontal=1", "1 0:Interact", "60 0:Horizontal=-1");
-        for (int i = 0; i < 10000 && !Screen.Contains("Wave: 3"); i++)
-            Play("1 0:Shoot 1:Shoot 2:Shoot");
+        PlayUntil(() => Screen.Contains("Wave: 3"), "1 0:Shoot 1:Shoot 2:Shoot");
         Assert.Contains("Wave: 3  Enemies: 16  Enemies Count: 16  Wave Cooldown: 5.0  Lives: 10", Screen);
         PlayUntil(() => Screen.Contains("GAME OVER"));
         Assert.Equal(0.5f, Time.timeScale);
