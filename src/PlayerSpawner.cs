@@ -121,9 +121,8 @@ public class PlayerSpawner : MonoBehaviour
         // toward x=2.
         averagedPosition /= playerCams.Count;
 
-        Vector3 pos = averagedPosition;
         // Scales by the frame time, so the smoothing rate does not follow frame rate.
-        Vector3 smoothedPosition = Vector3.Lerp(audioListener.position, pos, smoothFactor * Time.deltaTime);
+        Vector3 smoothedPosition = Vector3.Lerp(audioListener.position, averagedPosition, smoothFactor * Time.deltaTime);
         audioListener.position = smoothedPosition;
     }
 }
