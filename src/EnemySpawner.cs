@@ -307,16 +307,14 @@ public class EnemySpawner : MonoBehaviour
     {
         if (PlayerSpawner.Instance.PlayerCount > 0)
         {
-            // Holds the full screen size despite the name; the heights below are computed against
-            // it.
-            int halfScreenW = Screen.width;
-            int halfScreenH = Screen.height;
+            int screenW = Screen.width;
+            int screenH = Screen.height;
             GUIStyle style = new GUIStyle();
             if (!GameOver)
             {
-                Rect rect = new Rect(0, 0, halfScreenW, halfScreenH * 2 / 100);
+                Rect rect = new Rect(0, 0, screenW, screenH * 2 / 100);
                 style.alignment = TextAnchor.UpperCenter;
-                style.fontSize = halfScreenH * 2 / 60;
+                style.fontSize = screenH * 2 / 60;
                 style.normal.textColor = Color.green;
                 // Arguments are out of order in the list, so format indexes {2} and {3} are
                 // swapped on purpose to show cooldown and enemy count in place.
@@ -325,9 +323,9 @@ public class EnemySpawner : MonoBehaviour
             }
             else
             {
-                Rect rect = new Rect(0, 0, halfScreenW, halfScreenH);
+                Rect rect = new Rect(0, 0, screenW, screenH);
                 style.alignment = TextAnchor.MiddleCenter;
-                style.fontSize = halfScreenH * 2 / 20;
+                style.fontSize = screenH * 2 / 20;
                 style.normal.textColor = Color.red;
                 string text = string.Format("GAME OVER\nPress U to restart");
                 GUI.Label(rect, text, style);
