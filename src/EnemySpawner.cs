@@ -120,16 +120,16 @@ public class EnemySpawner : MonoBehaviour
                         // Random.Range with int bounds excludes the upper bound, so any index of
                         // lanes can be picked.
                         int laneToSpawn = Random.Range(0, lanes.Length);
-                        GameObject gameObject = ObjectPooler.SharedInstance.GetPooledObject("Basic Enemy");
-                        gameObject.transform.position = lanes[laneToSpawn].transform.position;
-                        gameObject.transform.rotation = lanes[laneToSpawn].transform.rotation;
-                        EnemyProperties gameObjectProperties = gameObject.GetComponent<EnemyProperties>();
-                        gameObjectProperties.healthStatus.health = maxHealth;
+                        GameObject enemyGO = ObjectPooler.SharedInstance.GetPooledObject("Basic Enemy");
+                        enemyGO.transform.position = lanes[laneToSpawn].transform.position;
+                        enemyGO.transform.rotation = lanes[laneToSpawn].transform.rotation;
+                        EnemyProperties enemyProperties = enemyGO.GetComponent<EnemyProperties>();
+                        enemyProperties.healthStatus.health = maxHealth;
                         // Health is set before activation so the enemy never starts live with a
                         // stale value from its last use.
-                        gameObject.SetActive(true);
-                        gameObjectProperties.uecDelegate = new EnemyProperties.UpdateEnemyCount(UpdateEnemyCount);
-                        gameObjectProperties.ulcDelegate = new EnemyProperties.UpdateLifeCount(UpdateLifeCount);
+                        enemyGO.SetActive(true);
+                        enemyProperties.uecDelegate = new EnemyProperties.UpdateEnemyCount(UpdateEnemyCount);
+                        enemyProperties.ulcDelegate = new EnemyProperties.UpdateLifeCount(UpdateLifeCount);
                         enemiesToSpawn--;
 
                         // On a coin flip, up to enemiesToSpawnSimultaneously extra enemies spawn
@@ -143,14 +143,14 @@ public class EnemySpawner : MonoBehaviour
                                     if (!(enemiesToSpawn > 0))
                                         break;
                                     laneToSpawn = Random.Range(0, lanes.Length);
-                                    gameObject = ObjectPooler.SharedInstance.GetPooledObject("Basic Enemy");
-                                    gameObject.transform.position = lanes[laneToSpawn].transform.position;
-                                    gameObject.transform.rotation = lanes[laneToSpawn].transform.rotation;
-                                    gameObjectProperties = gameObject.GetComponent<EnemyProperties>();
-                                    gameObjectProperties.healthStatus.health = maxHealth;
-                                    gameObject.SetActive(true);
-                                    gameObjectProperties.uecDelegate = new EnemyProperties.UpdateEnemyCount(UpdateEnemyCount);
-                                    gameObjectProperties.ulcDelegate = new EnemyProperties.UpdateLifeCount(UpdateLifeCount);
+                                    enemyGO = ObjectPooler.SharedInstance.GetPooledObject("Basic Enemy");
+                                    enemyGO.transform.position = lanes[laneToSpawn].transform.position;
+                                    enemyGO.transform.rotation = lanes[laneToSpawn].transform.rotation;
+                                    enemyProperties = enemyGO.GetComponent<EnemyProperties>();
+                                    enemyProperties.healthStatus.health = maxHealth;
+                                    enemyGO.SetActive(true);
+                                    enemyProperties.uecDelegate = new EnemyProperties.UpdateEnemyCount(UpdateEnemyCount);
+                                    enemyProperties.ulcDelegate = new EnemyProperties.UpdateLifeCount(UpdateLifeCount);
                                     enemiesToSpawn--;
                                 }
                             }
