@@ -26,7 +26,7 @@ public class EnemyAnimationController : MonoBehaviour
     private Vector3 basePos;
     [SerializeField]
     private Vector3 moveToPos;
-    private Vector3 prevMovement;
+    private Vector3 previousPosition;
     private float movementT = 0.0f;
     private bool moveUp = true;
 
@@ -38,10 +38,10 @@ public class EnemyAnimationController : MonoBehaviour
     {
         // This is the previous position minus the current one. Only whether it is zero matters,
         // not its direction.
-        Vector3 move = (prevMovement - properties.characterController.transform.position).normalized;
+        Vector3 move = (previousPosition - properties.characterController.transform.position).normalized;
 
         // Any horizontal drift counts as walking, including the first frame after spawn while
-        // prevMovement is still zero.
+        // previousPosition is still zero.
         if (move.x != 0.0f || move.z != 0.0f)
         {
             MoveBody();
@@ -59,7 +59,7 @@ public class EnemyAnimationController : MonoBehaviour
                 ResetHandPositions();
         }
 
-        prevMovement = properties.characterController.transform.position;
+        previousPosition = properties.characterController.transform.position;
     }
 
     private void MoveBody()
