@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The rules that the jobs rest on, through the game's own classes on objects as the engine runs them.
+/// The rules that play rests on, through the game's own classes on objects as the engine runs them.
 /// </summary>
 public class RuleTests
 {

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the scene as the example builds it and steps it.
+/// What the players do in a round, through the scene as the example builds it and steps it.
 /// </summary>
 public class SceneTests
 {
