@@ -213,9 +213,6 @@ public class EnemySpawner : MonoBehaviour
                     waveNumber++;
                     enemiesToSpawn = 10;
                     enemyCount = enemiesToSpawn;
-
-                    // Cleared so the next pre-game phase after a reset detects players afresh.
-                    playerInfos = new Dictionary<Collider, InputController>();
                     break;
                 }
             }
